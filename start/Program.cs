@@ -91,8 +91,8 @@ public static class Program
 	}
 
 	/// <summary>
-	/// Prints the shown screens and their buttons (">" the highlighted one), the alert, the music
-	/// and the grid, top row first, as palette indices (R repeater, E extender, * between colours).
+	/// Prints the shown screens and their buttons (">" the highlighted one), the alert, the tutorial,
+	/// the music and the grid, top row first, as palette indices (R repeater, E extender, * between colours).
 	/// </summary>
 	static void Look ()
 	{
@@ -108,6 +108,7 @@ public static class Program
 		}
 		AlertManager alert = AlertManager.instance;
 		if (alert.panel.activeSelf) Debug.Log ("alert: " + alert.text.text.Replace ("\n", " "));
+		foreach (GameObject tutorial in TutorialManager.instance.Tutorials.Where (t => t.activeSelf)) Debug.Log ("shown: " + tutorial.name);
 		AudioSource music = UIManager.instance.musicSource;
 		Debug.Log (string.Format (CultureInfo.InvariantCulture, "music: {0} at volume {1:0.00}", music.clip == null ? "none" : music.clip.name, music.volume));
 		LevelGenerator generator = LevelGenerator.instance;

@@ -12,7 +12,7 @@ public class StartTests
 		Assert.Contains ("screen Intro: \nmusic: menu music at volume", Scene.Start ("wait 1", "look"));
 		Assert.InRange (UIManager.instance.musicSource.volume, 0.3f, 0.7f);
 		Assert.Contains (MainMenu + "music: menu music at volume 1.00", Scene.Run ("wait 1.6", "look"));
-		Assert.False (EngineHost.ActiveObjects.Any (g => g.name == "purchase"));
+		Assert.DoesNotContain (EngineHost.ActiveObjects, g => g.name == "purchase");
 
 		Assert.Contains (MainMenu, Scene.Start ("wait 0.2", "pad O", "wait 0.6", "look"));
 	}
