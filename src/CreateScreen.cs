@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-public class CreateScreen : UIScreen 
+public class CreateScreen : GameScreen
 {
 	public UITweener btnSave;
 	public UITweener btnHint;

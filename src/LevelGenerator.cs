@@ -124,6 +124,7 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 		switch(mode){
 		case GameType.Create:
 			canPlay = true;
+			screen = (GameScreen) MonoSingleton<UIManager>.instance.currentUIScreen;
 			((CreateScreen) MonoSingleton<UIManager>.instance.currentUIScreen).HideSaveButton();
 			ResetLevel(false);
 			break;

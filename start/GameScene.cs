@@ -205,7 +205,11 @@ public static class GameScene
 		create.btnHint = PadButton (create, "hint", levelGenerator, "OnToggleHintOn").AddComponent<UITweener> ();
 		create.btnSave.outTime = create.btnHint.outTime = 0.3f;
 		create.btnSave.inTime = create.btnHint.inTime = 0.3f;
-		PadButton (create, "back", uiManager, "ShowMainMenu");
+		create.btnSave.gameObject.SetActive (false);
+		create.btnHint.gameObject.SetActive (false);
+		create.backButton = PadButton (create, "back", uiManager, "ShowMainMenu").GetComponent<tk2dUIItem> ();
+		create.taps = Text ("taps", create.transform);
+		create.goal = Text ("goal", create.transform);
 		screens.Add (create);
 
 		UIScreen chaserOver = Screen<UIScreen> (UIManager.ScreenType.ChaserGameOver);

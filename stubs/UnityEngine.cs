@@ -315,7 +315,7 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal bool done;
+		internal bool done, failed;
 		object waitFor;
 		double resumeAt;
 		int frame;
@@ -330,11 +330,15 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>
+		/// A routine that throws is logged and ends, and so do those waiting on it.
+		/// </summary>
 		internal void Advance ()
 		{
 			bool more;
+			if (waitFor is Coroutine child && child.failed) { done = failed = true; return; }
 			try { more = routine.MoveNext (); }
-			catch (Exception e) { Debug.LogError (e); more = false; }
+			catch (Exception e) { Debug.LogError (e); more = false; failed = true; }
 			if (!more) { done = true; return; }
 			waitFor = routine.Current;
 			frame = Time.frameCount;
