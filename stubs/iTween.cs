@@ -50,14 +50,15 @@ public class iTween : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shakes the scale by up to "amount", less as it goes, and restores it at the end.
+	/// Shakes the scale by up to "amount", less as it goes, and restores it at the end. The shake
+	/// is a fixed wobble, so it takes no numbers from the game's Random.
 	/// </summary>
 	public static void ShakeScale (GameObject target, Hashtable args)
 	{
 		Transform t = target.transform;
 		Vector3 start = t.localScale, amount = (Vector3) args ["amount"];
 		Add (target, args, p => {
-			float s = p >= 1 ? 0 : (1 - p) * UnityEngine.Random.Range (-1f, 1f);
+			float s = p >= 1 ? 0 : (1 - p) * (float) Math.Sin (p * 40);
 			t.localScale = start + new Vector3 (amount.x * s, amount.y * s, amount.z * s);
 		}).ease = EaseType.linear;
 	}
