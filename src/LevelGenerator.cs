@@ -134,6 +134,8 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 			screen.SetBackButton("ShowLevelSelect");
 			break;
 		case GameType.Challenge:
+			screen = (GameScreen) MonoSingleton<UIManager>.instance.currentUIScreen;
+			screen.SetBackButton("ShowMainMenu");
 			LoadLevel(GameType.Challenge);
 			break;
 		case GameType.Chaser:
@@ -768,6 +770,7 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 	}
 	
 	void LevelReady(JSONObject level, string username, int desiredScore){
+		MonoSingleton<AlertManager>.instance.HideAlert();
 		ResetLevel(false);
 		ResetTapCounter();
 		
