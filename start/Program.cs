@@ -26,9 +26,10 @@ public static class Program
 	/// </summary>
 	static T Find<T> (string name) where T : Component
 	{
-		GameObject current = UIManager.instance.currentUIScreen == null ? null : UIManager.instance.currentUIScreen.gameObject;
+		UIScreen current = UIManager.instance.currentUIScreen;
+		var onScreen = current == null ? new Transform[0] : current.GetComponentsInChildren<Transform> (true);
 		return EngineHost.ActiveObjects.Where (g => g.name == name && g.GetComponent<T> () != null)
-			.OrderBy (g => current != null && current.GetComponentsInChildren<Transform> (true).Contains (g.transform) ? 0 : 1)
+			.OrderBy (g => onScreen.Contains (g.transform) ? 0 : 1)
 			.Select (g => g.GetComponent<T> ()).FirstOrDefault ();
 	}
 

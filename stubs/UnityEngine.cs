@@ -454,7 +454,6 @@ namespace UnityEngine
 		internal static double now;
 		public static int frameCount;
 		public static float deltaTime { get { return 1 / 30f; } }
-		public static float time { get { return (float) now; } }
 	}
 
 	public enum KeyCode { Mouse0, Mouse1, Mouse2 }
@@ -626,7 +625,6 @@ namespace UnityEngine
 		public static Vector3 operator - (Vector3 a, Vector3 b) { return new Vector3 (a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator * (Vector3 a, float f) { return new Vector3 (a.x * f, a.y * f, a.z * f); }
 		public static Vector3 Lerp (Vector3 a, Vector3 b, float t) { return a + (b - a) * t; }
-		public override string ToString () { return string.Format ("({0:0.##}, {1:0.##}, {2:0.##})", x, y, z); }
 	}
 
 	public struct Quaternion
@@ -689,8 +687,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1;
-		public bool isPlaying;
-		public void Play () { isPlaying = true; }
+		public void Play () { }
 	}
 
 	public class WWWForm

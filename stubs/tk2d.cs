@@ -61,16 +61,14 @@ public class tk2dUITextInput : MonoBehaviour
 }
 
 /// <summary>
-/// There is no sound device: playing a clip only counts it.
+/// There is no sound device: playing a clip does nothing.
 /// </summary>
 public class tk2dUIAudioManager
 {
 	static tk2dUIAudioManager instance;
 	public static tk2dUIAudioManager Instance { get { return instance ?? (instance = new tk2dUIAudioManager ()); } }
-	public int played;
 
 	public void Play (AudioClip clip)
 	{
-		played++;
 	}
 }
