@@ -8,9 +8,10 @@ public class IntroOUYAScreen : UIScreen
 	{
 		if (hasPressed) return;
 
-		// Each "O" press while this screen is active goes to the main menu.
+		// The first "O" press while this screen is active goes to the main menu.
 		if (Input.GetButtonDown("O"))
 		{
+			hasPressed = true;
 			UIManager.instance.ShowMainMenu ();
 		}
 	}

@@ -180,7 +180,7 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 					break;
 				}
 				
-				if(chaserTimeLeft == 1){
+				if(chaserTimeLeft.ToString("00") == "01"){
 					screen.SetTapText( string.Format( "time left - {0} second", chaserTimeLeft.ToString("00") ) );
 				} else {
 					screen.SetTapText( string.Format( "time left - {0} seconds", chaserTimeLeft.ToString("00") ) );					
@@ -317,7 +317,9 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 					if(LastVisualizedX + i < width && LastVisualizedX + i >= 0 &&
 					   LastVisalizedY + j < height && LastVisalizedY + j >= 0){
 						ColorBlock obj = PlayerLevel[LastVisualizedX + i, LastVisalizedY + j];
-						obj.sprite.color = Colors[ obj.colIndex ];
+						// Only normal blocks were tinted, and special blocks keep their own colour.
+						if( obj.TypeOfBlock == ColorBlock.SpecialColorBlock.Normal)
+							obj.sprite.color = Colors[ obj.colIndex ];
 					}
 				}
 			}
@@ -426,8 +428,9 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 		if(didWin){
 			
 			// The score is saved before LevelNumber advances, so it is recorded for the level just
-			// finished.
-			UnlockManager.SetLevelScore(StageNumber,LevelNumber,TotalTaps, LevelNumberOfTaps);
+			// finished. A downloaded challenge is no puzzle level and saves none.
+			if(currentGameType == GameType.Puzzle)
+				UnlockManager.SetLevelScore(StageNumber,LevelNumber,TotalTaps, LevelNumberOfTaps);
 		
 			//onward to next level
 			LevelNumber++;
@@ -487,8 +490,8 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 	}
 	
 	/// <summary>
-	/// Sweeps one column at a time to Colors[1], then back to Colors[0], then loads the next puzzle
-	/// level.
+	/// Sweeps one column at a time to Colors[1], then back to Colors[0], then loads the next level
+	/// of the same mode.
 	/// </summary>
 	IEnumerator FullEffect(bool transitionIn){
 		MonoSingleton<TutorialManager>.instance.HideTutorials();
@@ -509,7 +512,7 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 		if(transitionIn){
 			StartCoroutine(FullEffect(false));
 		} else {
-			LoadLevel(GameType.Puzzle);
+			LoadLevel(currentGameType);
 		}
 	}
 	
@@ -980,7 +983,9 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 		for(int x = 0; x < width; x++){
 			for(int y = 0; y < height; y++){
 				ColorBlock obj = PlayerLevel[x,y];
-				TweenColor(obj, obj.sprite.color, Colors[ obj.targetIndex ] );
+				// Special blocks have no target to show and keep their own colour.
+				if( obj.TypeOfBlock == ColorBlock.SpecialColorBlock.Normal)
+					TweenColor(obj, obj.sprite.color, Colors[ obj.targetIndex ] );
 			}
 		}
 	}
@@ -990,8 +995,7 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 		//set PlayerLevel to colors[colIndex]
 		for(int x = 0; x < width; x++){
 			for(int y = 0; y < height; y++){
-				ColorBlock obj = PlayerLevel[x,y];
-				TweenColor(obj, obj.sprite.color, Colors[ obj.colIndex ] );
+				UpdateVisualEffect(PlayerLevel[x,y]);
 			}
 		}
 	}

@@ -70,10 +70,11 @@ public class LevelLoader : MonoSingleton <LevelLoader>
 
 		yield return www;
 
-		// A response without a "level" key, including an empty body, goes to failedFunc.
+		// A response without a "level" key, including an empty body, which parses to null, goes to
+		// failedFunc.
 		JSONObject dataPacket = JSONObject.Parse(www.text);
 		
-		if (dataPacket.ContainsKey ("level"))
+		if (dataPacket != null && dataPacket.ContainsKey ("level"))
 		{
 			Debug.LogWarning ("WARNING: NEED TO INCLUDE TAPS IN SCORE!");
 			// Backslashes are removed from the level string before it is parsed as JSON. The

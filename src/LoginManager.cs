@@ -67,10 +67,11 @@ public class LoginManager : MonoSingleton <LoginManager>
 		AlertManager.instance.HideAlert ();
 		
 		// Only message "DONE" counts as success. Any other message means the details were
-		// rejected. A reply with no "message" key is reported as a connection error.
+		// rejected. A reply with no "message" key, or an empty one that parses to null, is reported
+		// as a connection error.
 		JSONObject dataPacket = JSONObject.Parse(w.text);
 		
-		if (dataPacket.ContainsKey ("message"))
+		if (dataPacket != null && dataPacket.ContainsKey ("message"))
 		{
 			// handle message
 			if (dataPacket["message"].Str == "DONE") 
@@ -149,7 +150,7 @@ public class LoginManager : MonoSingleton <LoginManager>
 		// "already exists".
 		JSONObject dataPacket = JSONObject.Parse(w.text);
 		
-		if (dataPacket.ContainsKey ("message"))
+		if (dataPacket != null && dataPacket.ContainsKey ("message"))
 		{
 			// handle logic for message
 			if (dataPacket["message"].Str == "DONE") 

@@ -105,7 +105,7 @@ public class OptionScreen : MonoBehaviour
 	public void ToggleFullScreen()
 	{
 		// Keeps the current resolution and flips only the fullscreen flag.
-		Screen.SetResolution(Screen.currentResolution.width, Screen.currentResolution.height, !Screen.fullScreen);
+		Screen.SetResolution(Screen.width, Screen.height, !Screen.fullScreen);
 		StartCoroutine (WaitForResChange());
 	}
 }

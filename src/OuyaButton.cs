@@ -45,7 +45,8 @@ public class OuyaButton : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the pressed state, fires the tk2d click, then goes back to hover after 0.1 s.
+	/// Shows the pressed state, fires the tk2d click, then goes back to hover after 0.1 s if the
+	/// selection has not moved on meanwhile.
 	/// </summary>
 	public virtual void OnPress ()
 	{
@@ -61,7 +62,8 @@ public class OuyaButton : MonoBehaviour
 	IEnumerator SwitchToSelected ()
 	{
 		yield return new WaitForSeconds(0.1f);
-		OnSelected ();
+		if (OuyaInputController.instance.currentButton == this)
+			OnSelected ();
 	}
 
 	public virtual void MoveLeft ()

@@ -38,6 +38,9 @@ public class UIManager : MonoSingleton<UIManager>
 	public AudioClip gameClip;
 
 	public bool isMusicEnabled;
+
+	// Each fade takes the next number, and one that is no longer the newest stops.
+	int musicFade;
 	
 	/// <summary>
 	/// The music setting is loaded before the first ShowScreen so SwitchMusic respects it. The
@@ -90,13 +93,16 @@ public class UIManager : MonoSingleton<UIManager>
 		{
 			isMusicEnabled = active;
 
+			// A clip swapped while the music was off left the source stopped.
+			if (isMusicEnabled && !musicSource.isPlaying)
+				musicSource.Play ();
 			StartCoroutine (FadeMusic(isMusicEnabled));
 		}
 	}
 
 	public void SwitchMusic (ScreenType type)
 	{
-		// With music off, only the clip is swapped, with no fade and no Play, so a later fade-in
+		// With music off, only the clip is swapped, with no fade and no Play, so SetMusic later
 		// plays the right track.
 		if (!isMusicEnabled)
 		{
@@ -141,20 +147,22 @@ public class UIManager : MonoSingleton<UIManager>
 			yield return (StartCoroutine(FadeMusic (false)));
 			musicSource.clip = toClip;
 			musicSource.Play ();
-			yield return (StartCoroutine(FadeMusic (true)));
+			yield return (StartCoroutine(FadeMusic (isMusicEnabled)));
 		}
 
 		yield return 0;
 	}
 
 	/// <summary>
-	/// Volume moves 0.05 every 0.1 s, so a full fade takes about 2 seconds (20 steps).
+	/// Volume moves 0.05 every 0.1 s, so a full fade takes about 2 seconds (20 steps). A newer
+	/// fade ends this one, so opposing fades never run together.
 	/// </summary>
 	IEnumerator FadeMusic (bool active)
 	{
+		int fade = ++musicFade;
 		if (active)
 		{
-			while (musicSource.volume < 1)
+			while (musicSource.volume < 1 && fade == musicFade)
 			{
 				yield return new WaitForSeconds(0.1f);
 				musicSource.volume += 0.05f;
@@ -162,7 +170,7 @@ public class UIManager : MonoSingleton<UIManager>
 		}
 		else
 		{
-			while (musicSource.volume > 0)
+			while (musicSource.volume > 0 && fade == musicFade)
 			{
 				yield return new WaitForSeconds(0.1f);
 				musicSource.volume -= 0.05f;

@@ -111,7 +111,7 @@ public static class Program
 		if (alert.panel.activeSelf) Debug.Log ("alert: " + alert.text.text.Replace ("\n", " "));
 		foreach (GameObject tutorial in TutorialManager.instance.Tutorials.Where (t => t.activeSelf)) Debug.Log ("shown: " + tutorial.name);
 		AudioSource music = UIManager.instance.musicSource;
-		Debug.Log (string.Format (CultureInfo.InvariantCulture, "music: {0} at volume {1:0.00}", music.clip == null ? "none" : music.clip.name, music.volume));
+		Debug.Log (string.Format (CultureInfo.InvariantCulture, "music: {0} at volume {1:0.00}{2}", music.clip == null ? "none" : music.clip.name, music.volume, music.isPlaying ? "" : ", stopped"));
 		LevelGenerator generator = LevelGenerator.instance;
 		if (generator.PlayerLevel == null) return;
 		Debug.Log ("grid:");

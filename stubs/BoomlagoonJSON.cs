@@ -12,12 +12,12 @@ namespace Boomlagoon.JSON
 		JSONObject (JsonObject node) { this.node = node; }
 
 		/// <summary>
-		/// Empty or bad text, or text that is not an object, gives an empty object.
+		/// Empty or bad text, or text that is not an object, gives null.
 		/// </summary>
 		public static JSONObject Parse (string text)
 		{
-			try { return new JSONObject (JsonNode.Parse (text) as JsonObject ?? new JsonObject ()); }
-			catch (System.Exception) { return new JSONObject (); }
+			try { return Wrap (JsonNode.Parse (text) as JsonObject); }
+			catch (System.Exception) { return null; }
 		}
 
 		public JSONValue this [string key]

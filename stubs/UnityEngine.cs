@@ -490,8 +490,6 @@ namespace UnityEngine
 			get { return new [] { new Resolution { width = 1024, height = 768 }, new Resolution { width = 1280, height = 720 }, new Resolution { width = 1920, height = 1080 } }; }
 		}
 
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
-
 		public static void SetResolution (int newWidth, int newHeight, bool full)
 		{
 			width = newWidth;
@@ -685,9 +683,12 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
+		AudioClip playing;
+		// As in the engine, another clip stops the source until Play.
+		public AudioClip clip { get { return playing; } set { if (value != playing) isPlaying = false; playing = value; } }
 		public float volume = 1;
-		public void Play () { }
+		public bool isPlaying { get; private set; }
+		public void Play () { isPlaying = true; }
 	}
 
 	public class WWWForm

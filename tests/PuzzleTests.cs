@@ -62,8 +62,12 @@ public class PuzzleTests
 	[Fact]
 	public void ARepeaterFlipsAroundItselfAndAnExtenderTwoBlocksAround ()
 	{
-		Play (1, 5);
+		Play (1, 5, "key Mouse1 down", "wait 0.5");
+		Assert.Equal (Generator.SpecialBlockColors [0], Generator.PlayerLevel [4, 3].sprite.color);
+		Scene.Run ("key Mouse1 up", "wait 0.5");
+		Assert.Equal (Generator.SpecialBlockColors [0], Generator.PlayerLevel [4, 3].sprite.color);
 		Taps ("5,2");
+		Assert.Equal (Generator.SpecialBlockColors [0], Generator.PlayerLevel [4, 3].sprite.color);
 		Assert.Equal (1, Generator.PlayerLevel [3, 4].colIndex);
 		Assert.Equal (0, Generator.PlayerLevel [3, 5].colIndex);
 		Assert.Equal (2, Generator.PlayerLevel [4, 2].colIndex);

@@ -66,6 +66,8 @@ public class ServerTests
 
 		Assert.Contains ("[alert] welcome " + name, Scene.Run ("type confirm pw", "click register", "wait 1"));
 		Assert.Contains ("[alert] already exists", Scene.Run ("click register", "wait 1", "type username " + name, "type password pw", "type confirm pw", "click register", "wait 1"));
+
+		Assert.Contains ("[alert] error connecting to the login server", Menu (false, "click register", "wait 1", "type username bob", "type password pw", "type confirm pw", "click register", "wait 1"));
 	}
 
 	[Fact]
@@ -75,8 +77,11 @@ public class ServerTests
 		Assert.Contains ("[alert] downloading a level", shown);
 		Assert.Contains ("[goal] goal - 1 flip", shown);
 		Assert.DoesNotContain ("alert: ", shown);
-		Assert.Contains ("[taps] 1 flip", Scene.Run ("tap 3,3", "wait 1"));
-		Assert.Equal (5, UnlockManager.GetLevelScore (1, 1));
+		string won = Scene.Run ("tap 3,3", "wait 2.5");
+		Assert.Contains ("[taps] 1 flip", won);
+		Assert.Contains ("WARNING: NEED TO INCLUDE TAPS IN SCORE!", won);
+		Assert.DoesNotContain ("stage 1 - level 2", won);
+		Assert.Equal (0, UnlockManager.GetLevelScore (1, 1));
 
 		string failed = Menu (false, "click challenge", "wait 1.5", "look");
 		Assert.Contains ("alert: cant load level", failed);

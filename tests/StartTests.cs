@@ -53,6 +53,10 @@ public class StartTests
 		Assert.True (UIManager.instance.musicSource.volume <= 0);
 		Assert.Contains ("[music] music on", Scene.Run ("click music", "wait 2.2"));
 		Assert.True (UIManager.instance.musicSource.volume >= 1);
+		Assert.Contains ("music: menu music at volume 1.00\n", Scene.Run ("click music", "wait 0.5", "click music", "wait 2.2", "look"));
+
+		Scene.Run ("click music", "wait 2.2", "click back", "wait 1", "click chaser", "wait 1", "click back", "wait 1", "click options", "wait 1");
+		Assert.Contains ("music: menu music at volume 1.00\n", Scene.Run ("click music", "wait 2.2", "look"));
 
 		Assert.Contains ("[sound] sound off", Scene.Run ("click sound"));
 		Assert.Contains ("resolution 1920 x 1080", Scene.Run ("click resolution", "wait 0.5"));
