@@ -992,7 +992,7 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 	
 	public void OnToggleHintOff(){
 		isShowingHints = false;
-		//set PlayerLevel to colors[colIndex]
+		//set PlayerLevel to colors[colIndex], special blocks to their own colour
 		for(int x = 0; x < width; x++){
 			for(int y = 0; y < height; y++){
 				UpdateVisualEffect(PlayerLevel[x,y]);

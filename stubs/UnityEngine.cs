@@ -683,9 +683,9 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		AudioClip playing;
+		AudioClip loadedClip;
 		// As in the engine, another clip stops the source until Play.
-		public AudioClip clip { get { return playing; } set { if (value != playing) isPlaying = false; playing = value; } }
+		public AudioClip clip { get { return loadedClip; } set { if (value != loadedClip) isPlaying = false; loadedClip = value; } }
 		public float volume = 1;
 		public bool isPlaying { get; private set; }
 		public void Play () { isPlaying = true; }
