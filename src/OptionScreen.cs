@@ -71,7 +71,7 @@ public class OptionScreen : MonoBehaviour
 	/// </summary>
 	public void CycleResolution ()
 	{
-		Resolution[] res = Screen.GetResolution;
+		Resolution[] res = Screen.resolutions;
 		
 		int index = 0;
 		

@@ -485,7 +485,7 @@ namespace UnityEngine
 		public static int width = 1280, height = 720;
 		public static bool fullScreen;
 
-		public static Resolution[] GetResolution
+		public static Resolution[] resolutions
 		{
 			get { return new [] { new Resolution { width = 1024, height = 768 }, new Resolution { width = 1280, height = 720 }, new Resolution { width = 1920, height = 1080 } }; }
 		}
