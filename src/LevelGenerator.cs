@@ -76,8 +76,8 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 	
 	void InitGame(GameType mode){
 		
-		MonoSingleton<OuyaInputController>.instance.currentScreen = null;
-		MonoSingleton<OuyaInputController>.instance.currentButton = null;
+		OuyaInputController.instance.currentScreen = null;
+		OuyaInputController.instance.currentButton = null;
 		GA.API.Design.NewEvent("started_game_" + mode);
 		canPlay = false;
 		
@@ -85,16 +85,16 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 		
 		switch(mode){
 		case GameType.Challenge:
-			MonoSingleton<UIManager>.instance.ShowScreen(UIManager.ScreenType.Game);
+			UIManager.instance.ShowScreen(UIManager.ScreenType.Game);
 			break;	
 		case GameType.Puzzle:
-			MonoSingleton<UIManager>.instance.ShowScreen(UIManager.ScreenType.Game);
+			UIManager.instance.ShowScreen(UIManager.ScreenType.Game);
 			break;
 		case GameType.Chaser:
-			MonoSingleton<UIManager>.instance.ShowScreen(UIManager.ScreenType.Game);
+			UIManager.instance.ShowScreen(UIManager.ScreenType.Game);
 			break;
 		case GameType.Create:
-			MonoSingleton<UIManager>.instance.ShowScreen(UIManager.ScreenType.CreateGame);
+			UIManager.instance.ShowScreen(UIManager.ScreenType.CreateGame);
 			break;
 		}
 		
@@ -124,24 +124,24 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 		switch(mode){
 		case GameType.Create:
 			canPlay = true;
-			screen = (GameScreen) MonoSingleton<UIManager>.instance.currentUIScreen;
-			((CreateScreen) MonoSingleton<UIManager>.instance.currentUIScreen).HideSaveButton();
+			screen = (GameScreen) UIManager.instance.currentUIScreen;
+			((CreateScreen) UIManager.instance.currentUIScreen).HideSaveButton();
 			ResetLevel(false);
 			break;
 		case GameType.Puzzle:
 			LoadLevel(GameType.Puzzle);
-			screen = (GameScreen) MonoSingleton<UIManager>.instance.currentUIScreen;
+			screen = (GameScreen) UIManager.instance.currentUIScreen;
 			screen.SetBackButton("ShowLevelSelect");
 			break;
 		case GameType.Challenge:
-			screen = (GameScreen) MonoSingleton<UIManager>.instance.currentUIScreen;
+			screen = (GameScreen) UIManager.instance.currentUIScreen;
 			screen.SetBackButton("ShowMainMenu");
 			LoadLevel(GameType.Challenge);
 			break;
 		case GameType.Chaser:
 			
 			StageNumber = 1;
-			screen = (GameScreen) MonoSingleton<UIManager>.instance.currentUIScreen;
+			screen = (GameScreen) UIManager.instance.currentUIScreen;
 			screen.SetBackButton("ShowMainMenu");
 			
 			chaserLevelPaused = true;
@@ -174,9 +174,9 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 				chaserTimeLeft -= Time.deltaTime;				
 				if(chaserTimeLeft <= 0){
 					chaserTimeLeft = 0;
-					MonoSingleton<UIManager>.instance.ShowScreen( UIManager.ScreenType.ChaserGameOver );
+					UIManager.instance.ShowScreen( UIManager.ScreenType.ChaserGameOver );
 					// DestroyLevel calls StopAllCoroutines, which also ends this timer.
-					MonoSingleton<LevelGenerator>.instance.DestroyLevel();
+					LevelGenerator.instance.DestroyLevel();
 					break;
 				}
 				
@@ -383,7 +383,7 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 					}
 				}
 				
-				((CreateScreen) MonoSingleton<UIManager>.instance.currentUIScreen).ShowSaveButton();
+				((CreateScreen) UIManager.instance.currentUIScreen).ShowSaveButton();
 			}
 			break;
 		case GameType.Puzzle:
@@ -444,7 +444,7 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 			// tears the level down.
 			if(StageNumber > 1)
 				if(!StoreManager.Instance.HasBroughtGame()){
-					MonoSingleton<UIManager>.instance.ShowScreen(UIManager.ScreenType.ThankYou);
+					UIManager.instance.ShowScreen(UIManager.ScreenType.ThankYou);
 					GA.API.Design.NewEvent("completed_demo");
 					DestroyLevel();
 				}else{
@@ -494,7 +494,7 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 	/// of the same mode.
 	/// </summary>
 	IEnumerator FullEffect(bool transitionIn){
-		MonoSingleton<TutorialManager>.instance.HideTutorials();
+		TutorialManager.instance.HideTutorials();
 		canPlay = false;
 				
 		for(int x = 0; x < width; x++){
@@ -688,8 +688,8 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 		
 		SaveLevel();
 		
-		((CreateScreen) MonoSingleton<UIManager>.instance.currentUIScreen).HideSaveButton();
-		((CreateScreen) MonoSingleton<UIManager>.instance.currentUIScreen).ShowHintButton();
+		((CreateScreen) UIManager.instance.currentUIScreen).HideSaveButton();
+		((CreateScreen) UIManager.instance.currentUIScreen).ShowHintButton();
 	}
 	
 	IEnumerator DoSaveLevel(){
@@ -703,19 +703,19 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 			}
 		}
 		
-		MonoSingleton<AlertManager>.instance.ShowAlert("saving", string.Empty, false);
-		((CreateScreen) MonoSingleton<UIManager>.instance.currentUIScreen).HideSaveButton();
-		((CreateScreen) MonoSingleton<UIManager>.instance.currentUIScreen).HideHintButton();
+		AlertManager.instance.ShowAlert("saving", string.Empty, false);
+		((CreateScreen) UIManager.instance.currentUIScreen).HideSaveButton();
+		((CreateScreen) UIManager.instance.currentUIScreen).HideHintButton();
 		
 		canPlay = false;
 		
 		// Input stays off until the upload coroutine finishes.
-		yield return StartCoroutine( MonoSingleton<LevelLoader>.instance.DoSaveLevel(level, TotalTaps) );
+		yield return StartCoroutine( LevelLoader.instance.DoSaveLevel(level, TotalTaps) );
 		
 		GA.API.Design.NewEvent("created_level");
 		canPlay = true;
 		
-		MonoSingleton<AlertManager>.instance.HideAlert();
+		AlertManager.instance.HideAlert();
 		// A full reset clears the targets so the next design starts blank.
 		ResetLevel(true);
 		ResetTapCounter();
@@ -748,17 +748,17 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 		
 		ResetTapCounter();
 		
-		MonoSingleton<AlertManager>.instance.ShowAlert("confirm the design", string.Empty, true);
+		AlertManager.instance.ShowAlert("confirm the design", string.Empty, true);
 		
 		createConfirmDesign = true;
 	}
 	
 	public void LoadLevel(GameType type){
 		if(type == GameType.Puzzle){
-			MonoSingleton<LevelLoader>.instance.LoadLevel( new LevelLoader.LevelReady( LevelReady ) , StageNumber, LevelNumber );
+			LevelLoader.instance.LoadLevel( LevelReady, StageNumber, LevelNumber );
 		} else if(type == GameType.Challenge){
-			MonoSingleton<AlertManager>.instance.ShowAlert("downloading a level", string.Empty, false);
-			MonoSingleton<LevelLoader>.instance.GetLevelFromTheWeb( new LevelLoader.LevelReady( LevelReady ), new LevelLoader.LevelLoadFailed( LevelError ) );
+			AlertManager.instance.ShowAlert("downloading a level", string.Empty, false);
+			LevelLoader.instance.GetLevelFromTheWeb( LevelReady, LevelError );
 		} else if(type == GameType.Chaser){
 			// A fixed seed makes every Chaser run generate the same sequence of targets.
 			Random.seed = 1;
@@ -768,12 +768,12 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 	
 	public void LevelError(){
 		GA.API.Design.NewEvent("level_download_error");
-		MonoSingleton<AlertManager>.instance.ShowAlert("cant load level", string.Empty, true);
-		MonoSingleton<UIManager>.instance.ShowScreen(UIManager.ScreenType.StageSelectionScreen);
+		AlertManager.instance.ShowAlert("cant load level", string.Empty, true);
+		UIManager.instance.ShowScreen(UIManager.ScreenType.StageSelectionScreen);
 	}
 	
 	void LevelReady(JSONObject level, string username, int desiredScore){
-		MonoSingleton<AlertManager>.instance.HideAlert();
+		AlertManager.instance.HideAlert();
 		ResetLevel(false);
 		ResetTapCounter();
 		
@@ -830,12 +830,12 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 	IEnumerator ShowLevel(){
 		
 		if(currentGameType == GameType.Puzzle){
-			MonoSingleton<AlertManager>.instance.ShowAlert("stage " + StageNumber + " - level " + LevelNumber, string.Empty, false);
+			AlertManager.instance.ShowAlert("stage " + StageNumber + " - level " + LevelNumber, string.Empty, false);
 			yield return new WaitForSeconds(1.0f);
-			MonoSingleton<AlertManager>.instance.HideAlert();
+			AlertManager.instance.HideAlert();
 		}
 		
-		MonoSingleton<TutorialManager>.instance.ShowTutorialForLevelAndStage(LevelNumber, StageNumber);
+		TutorialManager.instance.ShowTutorialForLevelAndStage(LevelNumber, StageNumber);
 		
 		if(PlayerLevel != null){
 			OnToggleHintOn();
@@ -866,12 +866,12 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 		
 		
 		if(PlayerPrefs.GetInt("HasSeenChaserTutorial", 0) == 0){
-			MonoSingleton<AlertManager>.instance.ShowAlert(
+			AlertManager.instance.ShowAlert(
 					"flip the blocks to match the outline,\nyou are against the clock.\n\ngood luck!",
 					string.Empty,
 					false );
 			yield return new WaitForSeconds(5);
-			MonoSingleton<AlertManager>.instance.HideAlert();
+			AlertManager.instance.HideAlert();
 			yield return new WaitForSeconds(0.7f);
 			
 			PlayerPrefs.SetInt("HasSeenChaserTutorial", 1);
@@ -881,9 +881,9 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 		
 		screen.SetGoalText( string.Format("stage {0} - level {1}", chaserStageNumber, chaserLevel) );
 		
-		MonoSingleton<AlertManager>.instance.ShowAlert("stage " + chaserStageNumber + " - level " + chaserLevel, string.Empty, false);
+		AlertManager.instance.ShowAlert("stage " + chaserStageNumber + " - level " + chaserLevel, string.Empty, false);
 		yield return new WaitForSeconds(1.5f);
-		MonoSingleton<AlertManager>.instance.HideAlert();
+		AlertManager.instance.HideAlert();
 		
 		canPlay = true;
 		chaserLevelPaused = false;
@@ -1011,7 +1011,7 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 				}
 			}
 			
-			MonoSingleton<AlertManager>.instance.HideAlert();
+			AlertManager.instance.HideAlert();
 			
 			StopAllCoroutines();
 			

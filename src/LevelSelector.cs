@@ -84,7 +84,7 @@ public class LevelSelector : MonoBehaviour
 	{
 		// Screen type None moves the current screens out. The 0.3 s wait in StartLevel gives them
 		// time before the level starts.
-		UIManager.instance.ShowScreen (global::UIManager.ScreenType.None);
+		UIManager.instance.ShowScreen (UIManager.ScreenType.None);
 		StartCoroutine (StartLevel());
 	}
 
