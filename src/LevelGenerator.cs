@@ -41,7 +41,7 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 	public int TotalTaps;
 	
 	int LastVisualizedX = -1;
-	int LastVisalizedY = -1;
+	int LastVisualizedY = -1;
 	
 	public int chaserLevel = 1;
 	public int chaserStageNumber = 1;
@@ -310,13 +310,13 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 			return;
 		
 		// First restores the previous 3x3 preview to the real colours, then tints the new one.
-		if(LastVisualizedX != -1 && LastVisalizedY != -1){
+		if(LastVisualizedX != -1 && LastVisualizedY != -1){
 			for(int i = -1; i <= 1; i++){
 				for(int j = -1; j <= 1; j++){
 					
 					if(LastVisualizedX + i < width && LastVisualizedX + i >= 0 &&
-					   LastVisalizedY + j < height && LastVisalizedY + j >= 0){
-						ColorBlock obj = PlayerLevel[LastVisualizedX + i, LastVisalizedY + j];
+					   LastVisualizedY + j < height && LastVisualizedY + j >= 0){
+						ColorBlock obj = PlayerLevel[LastVisualizedX + i, LastVisualizedY + j];
 						// Only normal blocks were tinted, and special blocks keep their own colour.
 						if( obj.TypeOfBlock == ColorBlock.SpecialColorBlock.Normal)
 							obj.sprite.color = Colors[ obj.colIndex ];
@@ -326,20 +326,20 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 		}
 		
 		if(x == -1 && y == -1){
-			LastVisalizedY = -1;
+			LastVisualizedY = -1;
 			LastVisualizedX = -1;
 			return;
 		}
 		
-		LastVisalizedY = y;
+		LastVisualizedY = y;
 		LastVisualizedX = x;
 		
 		for(int i = -1; i <= 1; i++){
 			for(int j = -1; j <= 1; j++){
 				if(LastVisualizedX + i < width && LastVisualizedX + i >= 0 &&
-					LastVisalizedY + j < height && LastVisalizedY + j >= 0){
+					LastVisualizedY + j < height && LastVisualizedY + j >= 0){
 					
-					ColorBlock obj = PlayerLevel[LastVisualizedX + i, LastVisalizedY + j];
+					ColorBlock obj = PlayerLevel[LastVisualizedX + i, LastVisualizedY + j];
 					
 					if( obj.TypeOfBlock == ColorBlock.SpecialColorBlock.Normal){
 						

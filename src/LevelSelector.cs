@@ -66,8 +66,8 @@ public class LevelSelector : MonoBehaviour
 			{
 				stars [i].gameObject.SetActive (true);
 				bool star = (i + 1) <= score;
-				Color isStar = star == true ? new Color(1, 1, 1, 1) : new Color (1, 1, 1, 0.4f);
-				stars [i].color = isStar;
+				Color starColor = star == true ? new Color(1, 1, 1, 1) : new Color (1, 1, 1, 0.4f);
+				stars [i].color = starColor;
 			}
 		}
 		else
