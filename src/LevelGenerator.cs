@@ -202,9 +202,7 @@ public class LevelGenerator : MonoSingleton<LevelGenerator> {
 			return;
 		}
 		
-		bool isTouchingScreen = false;
-		
-		isTouchingScreen = true;
+		bool isTouchingScreen = true;
 		
 		//see if we've stopped touching the screen (on mobile)
 		bool wasTouchingScreen = FingerGestures.GetFinger(0).Phase == FingerGestures.FingerPhase.Ended;

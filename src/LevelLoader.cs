@@ -25,8 +25,7 @@ public class LevelLoader : MonoSingleton <LevelLoader>
 	/// </summary>
 	public int GetLevelID () 
 	{
-		string[] files = new string[0];
-		files = Directory.GetFiles(Application.dataPath + "/", "*.txt", SearchOption.TopDirectoryOnly);
+		string[] files = Directory.GetFiles(Application.dataPath + "/", "*.txt", SearchOption.TopDirectoryOnly);
 
 		return files.Length;
 	}

@@ -4,10 +4,6 @@ public class OuyaButtonStageSelect : OuyaButton
 {
     public StageSelector selector;
 
-    public OuyaButtonStageSelect()
-    {
-    }
-
     public override void Awake()
     {
         selector = GetComponent<StageSelector>();

@@ -14,8 +14,7 @@ public class UITweener : MonoBehaviour {
 	void OnEnable()
 	{
 		// Snapping to the out position first means every enable slides in from the same place.
-		Vector3 newPos = tweenOutPosition;
-		transform.localPosition = newPos;
+		transform.localPosition = tweenOutPosition;
 		Transition(true);
 	}
 
